@@ -417,7 +417,7 @@ namespace OCADtransformer
 					try
 					{
 						IntPtr intPtr = gchandle.AddrOfPinnedObject();
-						intPtr = (IntPtr)(((int) intPtr) + (Index * Marshal.SizeOf(typeof(TElementIndex8))));
+						intPtr = IntPtr.Add(intPtr, Index * Marshal.SizeOf(typeof(TElementIndex8)));
 						buf = (Form1.TElementIndex8)Marshal.PtrToStructure( intPtr, typeof(Form1.TElementIndex8)  );
 					}
 					finally
@@ -479,7 +479,7 @@ namespace OCADtransformer
 					try
 					{
 						IntPtr intPtr = gchandle.AddrOfPinnedObject();
-						intPtr = (IntPtr)(((int) intPtr) + (Index * Marshal.SizeOf(typeof(TElementIndex9))));
+						intPtr = IntPtr.Add(intPtr, Index * Marshal.SizeOf(typeof(TElementIndex9)));
 						buf = (Form1.TElementIndex9)Marshal.PtrToStructure( intPtr, typeof(Form1.TElementIndex9)  );
 					}
 					finally
@@ -541,7 +541,7 @@ namespace OCADtransformer
 					try
 					{
 						IntPtr intPtr = gchandle.AddrOfPinnedObject();
-						intPtr = (IntPtr)(((int) intPtr) + (Index * Marshal.SizeOf(typeof(TStringIndex))));
+						intPtr = IntPtr.Add(intPtr, Index * Marshal.SizeOf(typeof(TStringIndex)));
 						buf = (Form1.TStringIndex)Marshal.PtrToStructure( intPtr, typeof(Form1.TStringIndex)  );
 					}
 					finally
@@ -1515,6 +1515,7 @@ namespace OCADtransformer
 		{
 			Application.EnableVisualStyles();
 			Application.DoEvents();
+			InitializeUnhandledExceptionHandler();
 			Application.Run(new Form1());
 		}
 
@@ -1575,7 +1576,8 @@ namespace OCADtransformer
 
 						mFileHeader = (TFileHeader)RawDeserialize(mByteBuf, mFileHeader.GetType());
 						
-						if(CheckOCADFile(mFileHeader))
+						bool goodFile = CheckOCADFile(mFileHeader);
+						if(goodFile)
 						{
 							// *** read some information from the orginal .ocd file
 							lblOCADFileInfo.Text = "OCAD-fil: " + myFileInfo.Name +
@@ -1583,6 +1585,9 @@ namespace OCADtransformer
 						}
 					reader.Close();
 					stream.Close();
+				// A file that is not a map, or a course-setting file, is not read further.
+				if(!goodFile)
+					return;
 
 
 				// ***STEG_2: Läser kartskala, transformationsvärden och symboler
@@ -2212,14 +2217,14 @@ namespace OCADtransformer
 			{
 				ts8= (TSymbol8)(symbolExtentList[mid]);
 				if(keySymbol < ts8.Sym)
-					last = mid;
+					last = mid - 1;
 				else if (keySymbol > ts8.Sym)
-					first = mid;
+					first = mid + 1;
 
 				mid = (first + last) / 2;
-				// first and last move to mid rather than mid ± 1. The loop therefore ends only on
-				// a match or when the bounds are one apart.
-				if ( keySymbol == ts8.Sym || last-first == 1 )
+				// first and last move past mid, so the loop ends on a match or when the bounds
+				// cross.
+				if ( keySymbol == ts8.Sym )
 					index = last;
 			}
 			return ts8.Extent;
@@ -2241,12 +2246,12 @@ namespace OCADtransformer
 			{
 				ts9= (TSymbol9)(symbolExtentList[mid]);
 				if(keySymbol < ts9.Sym)
-					last = mid;
+					last = mid - 1;
 				else if (keySymbol > ts9.Sym)
-					first = mid;
+					first = mid + 1;
 
 				mid = (first + last) / 2;
-				if ( keySymbol == ts9.Sym || last-first == 1 )
+				if ( keySymbol == ts9.Sym )
 					index = last;
 			}
 			return ts9.Extent;

@@ -286,8 +286,9 @@ namespace OCADtransformer
                         try
                         {
                             IntPtr p = h.AddrOfPinnedObject();
-                            // The address goes through ToInt32, so this assumes a 32-bit process.
-                            p = (IntPtr)(p.ToInt32() + (Index * Marshal.SizeOf(typeof(TElementIndex8))));
+                            // The offset is added to the pointer itself, so this holds in a 32-bit
+                            // and a 64-bit process.
+                            p = IntPtr.Add(p, Index * Marshal.SizeOf(typeof(TElementIndex8)));
                             tO = Marshal.PtrToStructure(p, typeof(TElementIndex8));
                         }
                         finally
@@ -338,8 +339,9 @@ namespace OCADtransformer
                         try
                         {
                             IntPtr p = h.AddrOfPinnedObject();
-                            // The address goes through ToInt32, so this assumes a 32-bit process.
-                            p = (IntPtr)(p.ToInt32() + (Index * Marshal.SizeOf(typeof(TElementIndex9))));
+                            // The offset is added to the pointer itself, so this holds in a 32-bit
+                            // and a 64-bit process.
+                            p = IntPtr.Add(p, Index * Marshal.SizeOf(typeof(TElementIndex9)));
                             tO = Marshal.PtrToStructure(p, typeof(TElementIndex9));
                         }
                         finally

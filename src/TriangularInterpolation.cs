@@ -375,6 +375,19 @@ namespace OCADtransformer
                         rowsub(inv, i, j, a[i, j]);
                         rowsub(a, i, j, a[i, j]);
                     }
+                    // A zero pivot is replaced by a lower row, reduced by the rows above it in the
+                    // same way. The swap is again applied to inv as well.
+                    for (int k = i + 1; k < m && a[i, i] == 0; k++)
+                    {
+                        interrow(a, i, k);
+                        interrow(inv, i, k);
+                        signDeterminant *= -1;
+                        for (int j = 0; j < i; j++)
+                        {
+                            rowsub(inv, i, j, a[i, j]);
+                            rowsub(a, i, j, a[i, j]);
+                        }
+                    }
                     if (a[i, i] != 0)
                     {
                         signDeterminant *= a[i, i];

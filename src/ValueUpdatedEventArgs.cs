@@ -2,6 +2,8 @@ using System;
 
 namespace OCADtransformer
 {
+    public delegate void ValueUpdatedEventHandler(object sender, ValueUpdatedEventArgs e);
+
     /// <summary>
     /// Carries two updated string values to event handlers.
     /// </summary>

@@ -43,17 +43,18 @@ namespace OCADtransformer
             }
         }
         /// <summary>
-        /// Zero doubles as "unset", so a real 0 coordinate can be overwritten by a later vertex.
-        /// Repeated calls also keep the earlier values.
+        /// The first vertex starts the box, so each call gives the box of the list alone.
         /// </summary>
         public void calcMaxMin(ArrayList rubbervertex)
         {
+            bool firstVertex = true;
             foreach (Delauney.dVertex vertexPos in rubbervertex)
             {
-                if (xMin > vertexPos.x || xMin == 0) xMin = vertexPos.x;
-                if (yMin > vertexPos.y || yMin == 0) yMin = vertexPos.y;
-                if (xMax < vertexPos.x || xMax == 0) xMax = vertexPos.x;
-                if (yMax < vertexPos.y || yMax == 0) yMax = vertexPos.y;
+                if (xMin > vertexPos.x || firstVertex) xMin = vertexPos.x;
+                if (yMin > vertexPos.y || firstVertex) yMin = vertexPos.y;
+                if (xMax < vertexPos.x || firstVertex) xMax = vertexPos.x;
+                if (yMax < vertexPos.y || firstVertex) yMax = vertexPos.y;
+                firstVertex = false;
             }
         }
         public void calcMaxMin()
