@@ -6,8 +6,6 @@
 //
 // ---------------------
 using System;
-using System.Drawing;
-using System.ComponentModel;
 using System.Windows.Forms;
 
 namespace OCADtransformer
@@ -16,10 +14,6 @@ namespace OCADtransformer
 	{
 		private System.Windows.Forms.Label lblProgram;
 		private System.Windows.Forms.Button butOK;
-		/// <summary>
-		/// Required designer variable.
-		/// </summary>
-		private System.ComponentModel.Container components = null;
 
 		public About()
 		{
@@ -27,21 +21,6 @@ namespace OCADtransformer
 			// Required for Windows Form Designer support
 			//
 			InitializeComponent();
-		}
-
-		/// <summary>
-		/// Clean up any resources being used.
-		/// </summary>
-		protected override void Dispose( bool disposing )
-		{
-			if( disposing )
-			{
-				if (components != null) 
-				{
-					components.Dispose();
-				}
-			}
-			base.Dispose( disposing );
 		}
 
 		#region Windows Form Designer generated code
