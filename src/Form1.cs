@@ -1562,9 +1562,9 @@ namespace OCADtransformer
 				strFilenamePathRead = openFileDialog1.FileName;
 				myFileInfo = new FileInfo(strFilenamePathRead);
 				string t1 = ".ocd";
-				// Every ".ocd" in the path is replaced, including any in folder names, to form the
-				// default output name.
-				strFilenamePathWrite = strFilenamePathRead.Replace(t1, "_transf" + t1);
+				// The file's own extension, whatever its case, gives way to "_transf.ocd", so the
+				// default output name never equals the map that is read.
+				strFilenamePathWrite = Path.ChangeExtension(strFilenamePathRead, null) + "_transf" + t1;
 			
 				// ***STEG_1: Läser de vanliga värdena från .ocd-filen
 				FileStream stream = File.OpenRead(strFilenamePathRead);
@@ -1574,7 +1574,9 @@ namespace OCADtransformer
 						// before the later passes.
 						mByteBuf = ReadByte(reader, Marshal.SizeOf(typeof(TFileHeader)));
 
-						mFileHeader = (TFileHeader)RawDeserialize(mByteBuf, mFileHeader.GetType());
+						// A file shorter than the header gets an empty header, which CheckOCADFile
+						// refuses.
+						mFileHeader = (TFileHeader)(RawDeserialize(mByteBuf, mFileHeader.GetType()) ?? new TFileHeader());
 						
 						bool goodFile = CheckOCADFile(mFileHeader);
 						if(goodFile)
@@ -1735,6 +1737,8 @@ namespace OCADtransformer
 					catch (Exception ex)
 					{
 						MessageBox.Show("Error: " + ex.Message);
+						// Without new offsets there is nothing to convert.
+						return;
 					}
 				}
 				else
@@ -1765,6 +1769,8 @@ namespace OCADtransformer
 					catch (Exception ex)
 					{
 						MessageBox.Show("Error: " + ex.Message);
+						// Without new offsets there is nothing to convert.
+						return;
 					}
 				}
 					
@@ -1869,6 +1875,7 @@ namespace OCADtransformer
 							streamRead.Close();
 						writer.Close();
 					streamWrite.Close();
+				File.Delete(temporaryFilePath);
 			}
 			if(TransformationMethod == 1)
 			{
@@ -1958,9 +1965,9 @@ namespace OCADtransformer
 			temp[0] = coord_arraybyte.x[1];
 			temp[1] = coord_arraybyte.x[2];
 			temp[2] = coord_arraybyte.x[3];
-			// The value counts as negative only when the top byte is exactly 0xff, and is extended
-			// with 0xff. Any other top byte is treated as positive.
-			if (temp[2] == 0xff)
+			// The value is negative when the top bit of byte 3 is set, and is then extended with
+			// 0xff.
+			if ((temp[2] & 0x80) != 0)
 				temp[3] = 0xff;
 			else
 				temp[3] = 0x00;
@@ -1968,7 +1975,7 @@ namespace OCADtransformer
 			temp2[0] = coord_arraybyte.y[1];
 			temp2[1] = coord_arraybyte.y[2];
 			temp2[2] = coord_arraybyte.y[3];
-			if (temp2[2] == 0xff)
+			if ((temp2[2] & 0x80) != 0)
 				temp2[3] = 0xff;
 			else
 				temp2[3] = 0x00;
@@ -2033,7 +2040,7 @@ namespace OCADtransformer
 			temp[0] = coord_arraybyte.x[1];
 			temp[1] = coord_arraybyte.x[2];
 			temp[2] = coord_arraybyte.x[3];
-			if (temp[2] == 0xff)
+			if ((temp[2] & 0x80) != 0)
 			{
 				temp[3] = 0xff;
 			}
@@ -2045,7 +2052,7 @@ namespace OCADtransformer
 			temp2[0] = coord_arraybyte.y[1];
 			temp2[1] = coord_arraybyte.y[2];
 			temp2[2] = coord_arraybyte.y[3];
-			if (temp2[2] == 0xff)
+			if ((temp2[2] & 0x80) != 0)
 			{
 				temp2[3] = 0xff;
 			}
@@ -2223,11 +2230,11 @@ namespace OCADtransformer
 
 				mid = (first + last) / 2;
 				// first and last move past mid, so the loop ends on a match or when the bounds
-				// cross.
+				// cross. A symbol that is not in the list has no extent.
 				if ( keySymbol == ts8.Sym )
 					index = last;
 			}
-			return ts8.Extent;
+			return index == -1 ? (short)0 : ts8.Extent;
 		}
 		/// <summary>
 		/// The version 9 counterpart of SearchSymbolExtent8, with the same search and the same
@@ -2254,11 +2261,14 @@ namespace OCADtransformer
 				if ( keySymbol == ts9.Sym )
 					index = last;
 			}
-			return ts9.Extent;
+			return index == -1 ? 0 : ts9.Extent;
 		}//~EOF Symbol extent size from symbol number
 
 		private void butOwnTransf_Click(object sender, System.EventArgs e)
 		{
+			// The handler is taken off first, so it runs once per update however often the button
+			// is clicked.
+			OwnProjParameters.ValueUpdated -= new ValueUpdatedEventHandler(OwnProjParameters_ValueUpdated);
 			OwnProjParameters.ValueUpdated += new ValueUpdatedEventHandler(OwnProjParameters_ValueUpdated);
 			OwnProjParameters.Visible = true;
 		}
@@ -2890,19 +2900,26 @@ namespace OCADtransformer
 							}
 							// remove '\t' on the endstring and add the TabbChar (pos marker)
 							newString = newString.Remove(newString.Length-1, 1);
+							// NUL padding copied from the old string is dropped here and put back
+							// below, so it can give room to a longer value.
+							newString = newString.TrimEnd(Convert.ToChar("\0"));
 							newString = newString + tabbChar;
 							// Compleat the string with empt string if its to short
 							int newLength = newString.Length;
 							// The new string is padded with NUL characters before its marker up to
 							// the old length, so the record size and the following offsets do not
 							// change. For example, a 40-character string rebuilt as 37 gets 3
-							// NULs. A longer result is written as it is.
+							// NULs. A longer result does not fit the record: the old string is
+							// written as it was, and the user is told.
 							if(newLength < length)
 							{
 								string testString = new string(Convert.ToChar("\0"), length - newLength);
 								newString = newString.Insert(newString.Length-1, testString);
 							}
-							mByteBuf = asciiEnc.GetBytes(newString);
+							if(newLength <= length)
+								mByteBuf = asciiEnc.GetBytes(newString);
+							else
+								MessageBox.Show("Den nya georeferensen får inte plats i filen. Ändra den i OCAD!");
 							WriteByte(writer, mByteBuf);
 						}
 						else
@@ -3017,25 +3034,25 @@ namespace OCADtransformer
 									{
 										case "a":
 											string angle = s.Substring(1);
-											// Points are turned into commas before parsing with
-											// the current culture, so the field is read in the
-											// comma-decimal form.
-											angle = angle.Replace(".",",");
+											// Points are turned into the current culture's
+											// decimal separator before parsing with that
+											// culture, so the field reads alike in every culture.
+											angle = angle.Replace(".",System.Globalization.NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
 											dRealWorldAngle = Convert.ToDouble(angle);
 											break;
 										case "m":
 											string mapscale = s.Substring(1);
-											mapscale = mapscale.Replace(".",",");
+											mapscale = mapscale.Replace(".",System.Globalization.NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
 											dMapScale = Double.Parse(mapscale);
 											break;
 										case "x":
 											string realWorldOfsX = s.Substring(1);
-											realWorldOfsX = realWorldOfsX.Replace(".",",");
+											realWorldOfsX = realWorldOfsX.Replace(".",System.Globalization.NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
 											dRealWorldOffsetX = Convert.ToDouble(realWorldOfsX);
 											break;
 										case "y":
 											string realWorldOfsY = s.Substring(1);
-											realWorldOfsY = realWorldOfsY.Replace(".",",");
+											realWorldOfsY = realWorldOfsY.Replace(".",System.Globalization.NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
 											dRealWorldOffsetY = Convert.ToDouble(realWorldOfsY);
 											break;
 										default:
@@ -3290,7 +3307,7 @@ namespace OCADtransformer
 					// *** Hämta ut huvudsymbolnummrt som ska läsas ut ** //
 					// Område och precisionsymbol
 					int symIndex_area = txbAreaSymb.Text.IndexOf(".");
-					if(symIndex_area < 0)
+					if(symIndex_area < 1 || !isNumeric(txbAreaSymb.Text.Substring(symIndex_area + 1),System.Globalization.NumberStyles.Integer))
 					{
 						MessageBox.Show("Fel inmatade symbolnummer");
 						return;
@@ -3298,7 +3315,7 @@ namespace OCADtransformer
 					int areaBase = 1000 * Convert.ToInt32(txbAreaSymb.Text.Substring(0, symIndex_area));
 					int areaTD = Convert.ToInt32(txbAreaSymb.Text.Substring(symIndex_area + 1));
 					int symIndex_error = txbErrorSymb.Text.IndexOf(".");
-					if(symIndex_error < 0)
+					if(symIndex_error < 1 || !isNumeric(txbErrorSymb.Text.Substring(symIndex_error + 1),System.Globalization.NumberStyles.Integer))
 					{
 						MessageBox.Show("Fel inmatade symbolnummer");
 						return;

@@ -567,15 +567,15 @@ namespace OCADtransformer
             getHeaderInfo();
         }
         /// <summary>
-        /// Reads only the header bytes. If the file is shorter than the header, RawDeserialize
-        /// returns null and the unboxing cast throws.
+        /// Reads only the header bytes. A file shorter than the header gets an empty header, which
+        /// CheckOCADFile refuses.
         /// </summary>
         public void getHeaderInfo()
         {
             FileStream fs = File.OpenRead(filepath);
             BinaryReader reader = new BinaryReader(fs);
             mByteBuf = ReadByte(reader, Marshal.SizeOf(typeof(TFileHeader)));
-            mFileHeader = (TFileHeader)RawDeserialize(mByteBuf, mFileHeader.GetType());
+            mFileHeader = (TFileHeader)(RawDeserialize(mByteBuf, mFileHeader.GetType()) ?? new TFileHeader());
             reader.Close();
             fs.Close();
         }
@@ -795,8 +795,8 @@ namespace OCADtransformer
 
         /// <summary>
         /// Drops the low byte and rebuilds the upper 24 bits as a signed 32-bit value. The sign is
-        /// extended only when the top byte is 0xFF. For example, bytes 00 10 00 00 become 0x10 =
-        /// 16, and 00 FF FF FF becomes -1.
+        /// extended when the top bit of the top byte is set. For example, bytes 00 10 00 00 become
+        /// 0x10 = 16, 00 FF FF FF becomes -1 and 00 90 EE FE becomes -70000.
         /// </summary>
         private static void CalculateOCADInternalCoord(T_COORD coord_arraybyte, out INTERNAL_PLANE_COORD utCoord)
         {
@@ -804,7 +804,7 @@ namespace OCADtransformer
             xCoordByte[0] = coord_arraybyte.x[1];
             xCoordByte[1] = coord_arraybyte.x[2];
             xCoordByte[2] = coord_arraybyte.x[3];
-            if (xCoordByte[2] == 0xff)
+            if ((xCoordByte[2] & 0x80) != 0)
             {
                 xCoordByte[3] = 0xff;
             }
@@ -816,7 +816,7 @@ namespace OCADtransformer
             yCoordByte[0] = coord_arraybyte.y[1];
             yCoordByte[1] = coord_arraybyte.y[2];
             yCoordByte[2] = coord_arraybyte.y[3];
-            if (yCoordByte[2] == 0xff)
+            if ((yCoordByte[2] & 0x80) != 0)
             {
                 yCoordByte[3] = 0xff;
             }

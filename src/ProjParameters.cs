@@ -857,6 +857,7 @@ namespace OCADtransformer
 				{
 					Console.WriteLine("Kan inte läsa filen:");
 					Console.WriteLine(ex.Message);
+					MessageBox.Show("Kan inte läsa filen:\r\n" + ex.Message);
 				}
 				
 			}

@@ -76,7 +76,7 @@ namespace OCADtransformer
             {
                 rubberAreaPoint1 = (Delauney.dVertex)areaVertexes[i];
                 rubberAreaPoint2 = (Delauney.dVertex)areaVertexes[i + 1];
-                cross = ((rubberAreaPoint2.x * inVertex.y) - (rubberAreaPoint2.y * inVertex.x) - (rubberAreaPoint1.x * inVertex.y) + (rubberAreaPoint1.y * inVertex.x) + (rubberAreaPoint1.x * rubberAreaPoint2.y) - (rubberAreaPoint1.y * rubberAreaPoint2.x));
+                cross = (((double)rubberAreaPoint2.x * inVertex.y) - ((double)rubberAreaPoint2.y * inVertex.x) - ((double)rubberAreaPoint1.x * inVertex.y) + ((double)rubberAreaPoint1.y * inVertex.x) + ((double)rubberAreaPoint1.x * rubberAreaPoint2.y) - ((double)rubberAreaPoint1.y * rubberAreaPoint2.x));
                 if (i == 0)
                 {
                     if (cross > 0) originalSign = true;
@@ -111,7 +111,7 @@ namespace OCADtransformer
                     nextPoint = (Delauney.dVertex)areaVertexes[j];
                     if ((((currentPoint.y <= vertex.y) && (vertex.y < nextPoint.y)) ||
                         ((nextPoint.y <= vertex.y) && (vertex.y < currentPoint.y))) &&
-                        (vertex.x < (nextPoint.x - currentPoint.x) * (vertex.y - currentPoint.y) / (nextPoint.y - currentPoint.y) + currentPoint.x))
+                        (vertex.x < (double)(nextPoint.x - currentPoint.x) * (vertex.y - currentPoint.y) / (nextPoint.y - currentPoint.y) + currentPoint.x))
                     {
                         isInside = !isInside;
                     }

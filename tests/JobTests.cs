@@ -33,32 +33,60 @@ namespace OCADtransformer.Tests
         [Fact]
         public void SystemTransformationOfVersion8Map()
         {
-            string map = new OcadMap().Symbol(1010, 0).Element(1010, 1000, 2000, 5000, -2000).Write(Ui.Temp("karta.ocd"));
+            // The extension in capitals and a point below -65536, whose top byte is not 0xff.
+            string map = new OcadMap().Symbol(1010, 0).Element(1010, 1000, 2000, 5000, -2000, -70000, -70000).Write(Ui.Temp("KARTA.OCD"));
+            string output = Path.Combine(Path.GetDirectoryName(map), "KARTA_transf.ocd");
             Form1 form = Ui.Open(map);
-            Assert.Equal("OCAD-fil: karta.ocd\r\nVersion: 8\r\nKartskala: 15000\r\nH: 1500000 V: 6500000\r\nVinkel: 0",
+            Assert.Equal("OCAD-fil: KARTA.OCD\r\nVersion: 8\r\nKartskala: 15000\r\nH: 1500000 V: 6500000\r\nVinkel: 0",
                 Ui.Get<Label>(form, "lblOCADFileInfo").Text);
             Ui.Systems(form, "RT90 2.5 gon V 0:-15", "SWEREF99 TM");
             Assert.Equal("546764", Ui.Get<TextBox>(form, "txbEasting").Text);
             Assert.Equal("6498312", Ui.Get<TextBox>(form, "txbNorthing").Text);
             Ui.Click(form, "butConvert");
 
-            Assert.Equal(new[] { 974, 2008, 5021, -1942 }, OcadMap.Points(Output(map), 1010));
-            Form1.TSetup setup = OcadMap.Setup(Output(map));
+            Assert.Equal(new[] { 1000, 2000, 5000, -2000, -70000, -70000 }, OcadMap.Points(map, 1010));
+            Assert.Equal(new[] { 974, 2008, 5021, -1942, -69129, -70811 }, OcadMap.Points(output, 1010));
+            Form1.TSetup setup = OcadMap.Setup(output);
             Assert.Equal(546764.0, setup.RealWorldOfsX);
             Assert.Equal(6498312.0, setup.RealWorldOfsY);
-            Assert.Contains("Antal transf. objekt: 1\r\nAntal transf. koord: 2", Ui.Get<Label>(form, "lblLogg").Text);
+            Assert.Contains("Antal transf. objekt: 1\r\nAntal transf. koord: 3", Ui.Get<Label>(form, "lblLogg").Text);
         }
 
-        [Fact]
-        public void SystemTransformationOfVersion9Map()
+        [Theory]
+        [InlineData("sv-SE")]
+        [InlineData("en-US")]
+        public void SystemTransformationOfVersion9Map(string culture)
         {
+            Thread.CurrentThread.CurrentCulture = new CultureInfo(culture);
             string map = new OcadMap(9).Symbol(101000, 0).Element(101000, 1000, 2000, 5000, -2000).Write(Ui.Temp("karta.ocd"));
             Form1 form = Ui.Open(map);
-            Ui.Systems(form, "RT90 2.5 gon V 0:-15", "SWEREF99 TM");
-            Ui.Click(form, "butConvert");
+            Assert.Empty(Ui.Answer(() =>
+            {
+                Ui.Systems(form, "RT90 2.5 gon V 0:-15", "SWEREF99 TM");
+                Ui.Click(form, "butConvert");
+            }));
 
             Assert.Equal(new[] { 974, 2008, 5021, -1942 }, OcadMap.Points(Output(map), 101000));
             Assert.Equal("\tm15000\tx546764.00\ty6498312.00\ta0.000000\0\0", OcadMap.ParameterString(Output(map)));
+
+            // Offsets that get one more digit take the string's NUL padding; without padding the
+            // old string stays and the user is told, so the records after it keep their place.
+            foreach (string tail in new[] { "\ti2000\0\0\0\0", "\0" })
+            {
+                map = new OcadMap(9) { OffsetX = 546764, OffsetY = 6498312, Tail = tail }
+                    .Symbol(101000, 0).Element(101000, 974, 2008, 5021, -1942).Write(Ui.Temp("karta.ocd"));
+                form = Ui.Open(map);
+                var messages = Ui.Answer(() =>
+                {
+                    Ui.Systems(form, "SWEREF99 TM", "RT90 2.5 gon V 0:-15");
+                    Ui.Click(form, "butConvert");
+                });
+
+                Assert.Equal(new[] { 1000, 2000, 5000, -2000 }, OcadMap.Points(Output(map), 101000));
+                Assert.Equal(tail == "\0" ? new OcadMap(9) { OffsetX = 546764, OffsetY = 6498312 }.ParameterString()
+                    : "\tm15000\tx1500000.00\ty6500000.00\ta0.000000\ti2000\0\0\0", OcadMap.ParameterString(Output(map)));
+                Assert.Equal(tail == "\0" ? 1 : 0, messages.Count);
+            }
         }
 
         [Theory]
@@ -124,14 +152,23 @@ namespace OCADtransformer.Tests
             Assert.Equal("15", Ui.Get<TextBox>(parameters, "txbToCentralM").Text);
         }
 
-        [Fact]
-        public void LocalInterpolationMovesPointsInsideTheArea()
+        [Theory]
+        [InlineData(0)]
+        [InlineData(-75000)]
+        public void LocalInterpolationMovesPointsInsideTheArea(int dx)
         {
+            // At dx -75000 the area lies across -65536, below which a coordinate's top byte is
+            // no longer 0xff.
+            System.Func<int[], int[]> at = xy =>
+            {
+                for (int i = 0; i < xy.Length; i += 2) xy[i] += dx;
+                return xy;
+            };
             string map = new OcadMap().Symbol(1010, 0).Symbol(2010, 0).Symbol(3010, 0).Symbol(4010, 0, 1)
-                .Element(2010, 0, 0, 20000, 0, 20000, 20000, 0, 20000, 0, 0)
-                .Element(3010, 10000, 10000, 10100, 10050)
-                .Element(1010, 1000, 2000, 3000, 4000, 30000, 30000)
-                .Element(4010, 1000, 2000)
+                .Element(2010, at(new[] { 0, 0, 20000, 0, 20000, 20000, 0, 20000, 0, 0 }))
+                .Element(3010, at(new[] { 10000, 10000, 10100, 10050 }))
+                .Element(1010, at(new[] { 1000, 2000, 3000, 4000, 30000, 30000 }))
+                .Element(4010, at(new[] { 1000, 2000 }))
                 .Write(Ui.Temp("karta.ocd"));
             Form1 form = Ui.Open(map, "rabDelaunay");
             Ui.Get<TextBox>(form, "txbAreaSymb").Text = "201.0";
@@ -142,10 +179,10 @@ namespace OCADtransformer.Tests
             Ui.Click(form, "butConvert");
 
             string output = Output(map);
-            Assert.Equal(new[] { 1010, 2005, 3030, 4015, 30000, 30000 }, OcadMap.Points(output, 1010));
-            Assert.Equal(new[] { 0, 0, 20000, 0, 20000, 20000, 0, 20000, 0, 0 }, OcadMap.Points(output, 2010));
-            Assert.Equal(new[] { 10000, 10000, 10100, 10050 }, OcadMap.Points(output, 3010));
-            Assert.Equal(new[] { 1000, 2000 }, OcadMap.Points(output, 4010));
+            Assert.Equal(at(new[] { 1010, 2005, 3030, 4015, 30000, 30000 }), OcadMap.Points(output, 1010));
+            Assert.Equal(at(new[] { 0, 0, 20000, 0, 20000, 20000, 0, 20000, 0, 0 }), OcadMap.Points(output, 2010));
+            Assert.Equal(at(new[] { 10000, 10000, 10100, 10050 }), OcadMap.Points(output, 3010));
+            Assert.Equal(at(new[] { 1000, 2000 }), OcadMap.Points(output, 4010));
             Assert.EndsWith("Antal interp. koord: 2", Ui.Get<Label>(form, "lblLogg").Text);
         }
 
@@ -192,6 +229,8 @@ namespace OCADtransformer.Tests
             form.Show();
             Ui.Click(form, "rabTransformation");
 
+            Assert.Equal(new[] { "Inkorrekt OCAD fil" }, Ui.Answer(() => Ui.Click(form, "butOpenOcadFile"), text));
+            File.WriteAllText(text, "");
             Assert.Equal(new[] { "Inkorrekt OCAD fil" }, Ui.Answer(() => Ui.Click(form, "butOpenOcadFile"), text));
             Assert.Equal(new[] { "Banläggningsfiler kan inte konverteras" }, Ui.Answer(() => Ui.Click(form, "butOpenOcadFile"), course));
             Assert.False(Ui.Get<ComboBox>(form, "cmbTransfSystem").Enabled);

@@ -16,6 +16,8 @@ namespace OCADtransformer.Tests
         public short Version = 8;
         public byte FileType = 0;
         public double Scale = 15000, OffsetX = 1500000, OffsetY = 6500000;
+        /// <summary>What ends the version 9 parameter string after its angle.</summary>
+        public string Tail = "\0";
         readonly List<int[]> symbols = new List<int[]>();
         readonly List<int[]> elements = new List<int[]>();
 
@@ -40,7 +42,7 @@ namespace OCADtransformer.Tests
         public string ParameterString()
         {
             return "\tm" + Scale + "\tx" + OffsetX.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture)
-                + "\ty" + OffsetY.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) + "\ta0.000000\0";
+                + "\ty" + OffsetY.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) + "\ta0.000000" + Tail;
         }
 
         public string Write(string path)

@@ -69,6 +69,16 @@ namespace OCADtransformer.Tests
         }
 
         [Fact]
+        public void ConvexAreaHoldsAPointAtMapSizeCoordinates()
+        {
+            var area = new dRubberArea();
+            foreach (int[] xy in new[] { new[] { 0, 0 }, new[] { 200000, 0 }, new[] { 200000, 200000 }, new[] { 0, 200000 } })
+                area.addAreaVertex(new Delauney.dVertex { x = xy[0], y = xy[1] });
+            area.addLastVertexInPolygon();
+            Assert.True(area.vertexInsideArea(new Delauney.dVertex { x = 150000, y = 50000 }));
+        }
+
+        [Fact]
         public void AreaWithoutThreeDistinctPointsGivesNoTriangles()
         {
             string map = new OcadMap().Symbol(2010, 0).Symbol(3010, 0)
@@ -102,6 +112,7 @@ namespace OCADtransformer.Tests
                 symbols.Add(new Form1.TSymbol9 { Sym = i * 100000, Extent = i * 10 });
             for (int i = 1; i <= 3; i++)
                 Assert.Equal(i * 10, Form1.SearchSymbolExtent9(symbols, i * 100000));
+            Assert.Equal(0, Form1.SearchSymbolExtent9(symbols, 400000));
         }
 
         [Fact]
