@@ -598,29 +598,29 @@ namespace OCADtransformer
 
             if (mFileHeader.Version == 8)
             {
-                TElementBlock8 mElemBlock = new TElementBlock8();
+                TElementBlock8 elemBlock = new TElementBlock8();
                 TElementIndex8 elemIndex = new TElementIndex8();
                 TElement8 elem = new TElement8();
 
-                mElemBlock.NextBlock = mFileHeader.FirstIdxBlk;
-                while (mElemBlock.NextBlock > 0)
+                elemBlock.NextBlock = mFileHeader.FirstIdxBlk;
+                while (elemBlock.NextBlock > 0)
                 {
                     // The sum is done in long so that a large offset cannot overflow past the
                     // length check.
-                    if ((long)mElemBlock.NextBlock + Marshal.SizeOf(typeof(TElementBlock8)) > fs.Length)
+                    if ((long)elemBlock.NextBlock + Marshal.SizeOf(typeof(TElementBlock8)) > fs.Length)
                     {
                         MessageBox.Show("Felaktiga objekt i filen. Reparera i OCAD!");
                         break;
                     }
                     //Calculating number of bytes read
-                    if (mElemBlock.NextBlock > byteCounter)
+                    if (elemBlock.NextBlock > byteCounter)
                     {
                         // Reading and discarding bytes is how the code moves forward. A backward
                         // offset cannot be reached, so it is reported below instead.
-                        mByteBuf = ReadByte(reader, (mElemBlock.NextBlock - byteCounter));
+                        mByteBuf = ReadByte(reader, (elemBlock.NextBlock - byteCounter));
                         byteCounter = byteCounter + mByteBuf.Length;
                     }
-                    else if (mElemBlock.NextBlock < byteCounter)
+                    else if (elemBlock.NextBlock < byteCounter)
                     {
                         MessageBox.Show("Felaktiga objekt i filen. Reparera i OCAD!");
                         break;
@@ -628,15 +628,15 @@ namespace OCADtransformer
 
                     mByteBuf = ReadByte(reader, Marshal.SizeOf(typeof(TElementBlock8)));
                     byteCounter = byteCounter + mByteBuf.Length;
-                    mElemBlock = (TElementBlock8)RawDeserialize(mByteBuf, mElemBlock.GetType());
+                    elemBlock = (TElementBlock8)RawDeserialize(mByteBuf, elemBlock.GetType());
                     // An entry with Sym 0 or Len 0 counts as empty and is skipped.
                     for (int idxNr = 0; idxNr < ElementIndexArrayList8.MAXIMUM_NUMBER_INDEX; idxNr++)
                     {
-                        if (mElemBlock.IndexArray[idxNr].Sym != 0)
+                        if (elemBlock.IndexArray[idxNr].Sym != 0)
                         {
-                            if (mElemBlock.IndexArray[idxNr].Len > 0)
+                            if (elemBlock.IndexArray[idxNr].Len > 0)
                             {
-                                elemIndex = mElemBlock.IndexArray[idxNr];
+                                elemIndex = elemBlock.IndexArray[idxNr];
 
                                 if ((long)elemIndex.ElementPos + Marshal.SizeOf(elem) > fs.Length)
                                 {
@@ -698,25 +698,25 @@ namespace OCADtransformer
             // Same walk as version 8, using the wider version 9 index and element layouts.
             if (mFileHeader.Version == 9)
             {
-                TElementBlock9 mElemBlock = new TElementBlock9();
+                TElementBlock9 elemBlock = new TElementBlock9();
                 TElementIndex9 elemIndex = new TElementIndex9();
                 TElement9 elem = new TElement9();
 
-                mElemBlock.NextBlock = mFileHeader.FirstIdxBlk;
-                while (mElemBlock.NextBlock > 0)
+                elemBlock.NextBlock = mFileHeader.FirstIdxBlk;
+                while (elemBlock.NextBlock > 0)
                 {
-                    if ((long)mElemBlock.NextBlock + Marshal.SizeOf(typeof(TElementBlock9)) > fs.Length)
+                    if ((long)elemBlock.NextBlock + Marshal.SizeOf(typeof(TElementBlock9)) > fs.Length)
                     {
                         MessageBox.Show("Felaktiga objekt i filen. Reparera i OCAD!");
                         break;
                     }
                     //Calculating number of bytes read
-                    if (mElemBlock.NextBlock > byteCounter)
+                    if (elemBlock.NextBlock > byteCounter)
                     {
-                        mByteBuf = ReadByte(reader, (mElemBlock.NextBlock - byteCounter));
+                        mByteBuf = ReadByte(reader, (elemBlock.NextBlock - byteCounter));
                         byteCounter = byteCounter + mByteBuf.Length;
                     }
-                    else if (mElemBlock.NextBlock < byteCounter)
+                    else if (elemBlock.NextBlock < byteCounter)
                     {
                         MessageBox.Show("Felaktiga objekt i filen. Reparera i OCAD!");
                         break;
@@ -724,15 +724,15 @@ namespace OCADtransformer
 
                     mByteBuf = ReadByte(reader, Marshal.SizeOf(typeof(TElementBlock9)));
                     byteCounter = byteCounter + mByteBuf.Length;
-                    mElemBlock = (TElementBlock9)RawDeserialize(mByteBuf, mElemBlock.GetType());
+                    elemBlock = (TElementBlock9)RawDeserialize(mByteBuf, elemBlock.GetType());
 
                     for (int idxNr = 0; idxNr < ElementIndexArrayList9.MAXIMUM_NUMBER_INDEX; idxNr++)
                     {
-                        if (mElemBlock.IndexArray[idxNr].Sym != 0)
+                        if (elemBlock.IndexArray[idxNr].Sym != 0)
                         {
-                            if (mElemBlock.IndexArray[idxNr].Len > 0)
+                            if (elemBlock.IndexArray[idxNr].Len > 0)
                             {
-                                elemIndex = mElemBlock.IndexArray[idxNr];
+                                elemIndex = elemBlock.IndexArray[idxNr];
 
                                 // Long arithmetic, so a large offset cannot overflow past the
                                 // length check.
@@ -839,8 +839,7 @@ namespace OCADtransformer
                 size = 0;
             if (size > remaining)
                 size = (int)Math.Max(0, remaining);
-            byte[] birdPic = reader.ReadBytes(size);
-            return birdPic;
+            return reader.ReadBytes(size);
         }
         /// <summary>
         /// Rejects a file without the 0xCAD mark, and course-setting files, whose FileType is 3 in
