@@ -270,7 +270,7 @@ namespace OCADtransformer
 		{
 			public const int MAXIMUM_NUMBER_GPSPOINT = 12;
 			// structure elements, size allocated for 12 array items of T_GPSADJPOINT
-			[MarshalAsAttribute(UnmanagedType.ByValArray, SizeConst=(12 * 40))] private byte[] Data;
+			[MarshalAsAttribute(UnmanagedType.ByValArray, SizeConst=(MAXIMUM_NUMBER_GPSPOINT * 40))] private byte[] Data;
 
 
 			// constructor, setup structure GPSAdjustArrayList
@@ -323,7 +323,7 @@ namespace OCADtransformer
 		{
 			public const int MAXIMUM_NUMBER_ZOOMHIST = 8;
 			// structure elements, size allocated for 8 array items of T_ZOOMREC
-			[MarshalAsAttribute(UnmanagedType.ByValArray, SizeConst=(8 * 16))] private byte[] Data;
+			[MarshalAsAttribute(UnmanagedType.ByValArray, SizeConst=(MAXIMUM_NUMBER_ZOOMHIST * 16))] private byte[] Data;
 			
 			// constructor, setup structure ZoomHistArrayList
 			public ZoomHistArrayList()
@@ -388,7 +388,7 @@ namespace OCADtransformer
 		{
 			public const int MAXIMUM_NUMBER_INDEX = 256;
 			// structure elements, size allocated for 256 array items of TElementIndex8
-			[MarshalAsAttribute(UnmanagedType.ByValArray, SizeConst=256 * 24)] private byte[] Data;
+			[MarshalAsAttribute(UnmanagedType.ByValArray, SizeConst=MAXIMUM_NUMBER_INDEX * 24)] private byte[] Data;
 			
 			// constructor, setup structure ElementIndexArrayList8
 			public ElementIndexArrayList8()
@@ -450,7 +450,7 @@ namespace OCADtransformer
 		{
 			public const int MAXIMUM_NUMBER_INDEX = 256;
 			// structure elements, size allocated for 256 array items of TElementIndex9
-			[MarshalAsAttribute(UnmanagedType.ByValArray, SizeConst=256 * 40)] private byte[] Data;
+			[MarshalAsAttribute(UnmanagedType.ByValArray, SizeConst=MAXIMUM_NUMBER_INDEX * 40)] private byte[] Data;
 			
 			// constructor, setup structure ElementIndexArrayList9
 			public ElementIndexArrayList9()
@@ -512,7 +512,7 @@ namespace OCADtransformer
 		{
 			public const int MAXIMUM_NUMBER_PAR_STRING_INDEX = 256;
 			// structure elements, size allocated for 256 array items of TStringIndex
-			[MarshalAsAttribute(UnmanagedType.ByValArray, SizeConst=256 * 16)] private byte[] Data;
+			[MarshalAsAttribute(UnmanagedType.ByValArray, SizeConst=MAXIMUM_NUMBER_PAR_STRING_INDEX * 16)] private byte[] Data;
 			
 			// constructor, setup structure ParameterStringArrayList
 			public ParameterStringArrayList()
@@ -2377,7 +2377,7 @@ namespace OCADtransformer
 
 					// Each entry is rewritten in place after the NextBlock field, so the index
 					// block keeps its size and position.
-					for(int i = 0; i < 256; i++)
+					for(int i = 0; i < ElementIndexArrayList8.MAXIMUM_NUMBER_INDEX; i++)
 					{
 						// Entries with symbol 0 or length 0 are copied unchanged and their element
 						// bodies are not read.
@@ -2581,7 +2581,7 @@ namespace OCADtransformer
 					tElementBlock9 = (TElementBlock9)RawDeserialize(mByteBuf, tElementBlock9.GetType());
 					WriteByte(writer, BitConverter.GetBytes(tElementBlock9.NextBlock));
 
-					for(int i = 0; i < 256; i++)
+					for(int i = 0; i < ElementIndexArrayList9.MAXIMUM_NUMBER_INDEX; i++)
 					{
 						xcoord.Clear();
 						ycoord.Clear();
@@ -2798,7 +2798,7 @@ namespace OCADtransformer
 					// drives the next pass of the loop.
 					WriteByte(writer, mByteBuf);
 
-					for(int i = 0; i < 256; i++)
+					for(int i = 0; i < ParameterStringArrayList.MAXIMUM_NUMBER_PAR_STRING_INDEX; i++)
 					{
 						// * There are lot of filepointers, but < byteReaderPosition, when changing some
 						// * information in a Setup Options. A reason to this is for example that the
@@ -2989,7 +2989,7 @@ namespace OCADtransformer
 					mByteBuf = ReadByte(reader, Marshal.SizeOf(typeof(TParameterStringBlock)));
 					mParameterStringBlock = (TParameterStringBlock)RawDeserialize(mByteBuf, mParameterStringBlock.GetType());
 
-					for(int i = 0; i < 256; i++)
+					for(int i = 0; i < ParameterStringArrayList.MAXIMUM_NUMBER_PAR_STRING_INDEX; i++)
 					{
 						// * There are lot of filepointers, but < byteReaderPosition, when changing some
 						// * information in a Setup Options. A reason to this is for example that the
