@@ -158,7 +158,7 @@ namespace OCADtransformer
 			//Define IComparer for the symbol number
 			public static IComparer SymbolComparer()
 			{
-				return(IComparer) new SymbolCompareClass();
+				return new SymbolCompareClass();
 			}//SymbolComparer
 			class SymbolCompareClass : IComparer
 			{
@@ -193,7 +193,7 @@ namespace OCADtransformer
 			//Define IComparer for the symbol number
 			public static IComparer SymbolComparer()
 			{
-				return(IComparer) new SymbolCompareClass();
+				return new SymbolCompareClass();
 			}//SymbolComparer
 			class SymbolCompareClass : IComparer
 			{
@@ -1561,10 +1561,9 @@ namespace OCADtransformer
 			{
 				strFilenamePathRead = openFileDialog1.FileName;
 				myFileInfo = new FileInfo(strFilenamePathRead);
-				string t1 = ".ocd";
 				// The file's own extension, whatever its case, gives way to "_transf.ocd", so the
 				// default output name never equals the map that is read.
-				strFilenamePathWrite = Path.ChangeExtension(strFilenamePathRead, null) + "_transf" + t1;
+				strFilenamePathWrite = Path.ChangeExtension(strFilenamePathRead, null) + "_transf.ocd";
 			
 				// ***STEG_1: Läser de vanliga värdena från .ocd-filen
 				FileStream stream = File.OpenRead(strFilenamePathRead);
@@ -2545,10 +2544,9 @@ namespace OCADtransformer
 					}//eof for...
 
 					//writes the orginal element positions to file
-					foreach(object o in elementList)
+					foreach(byte[] element in elementList)
 					{
-						byte[] temp = (byte[])o;
-						WriteByte(writer, temp);
+						WriteByte(writer, element);
 					}
 				}
 			}//eof theElementLoop
@@ -2735,10 +2733,9 @@ namespace OCADtransformer
 						}
 					}//eof for
 					
-					foreach(object o in elementList)
+					foreach(byte[] element in elementList)
 					{
-						byte[] temp = (byte[])o;
-						WriteByte(writer, temp);
+						WriteByte(writer, element);
 					}
 				}//eof while
 			}//eof elementloop
@@ -2902,7 +2899,7 @@ namespace OCADtransformer
 							newString = newString.Remove(newString.Length-1, 1);
 							// NUL padding copied from the old string is dropped here and put back
 							// below, so it can give room to a longer value.
-							newString = newString.TrimEnd(Convert.ToChar("\0"));
+							newString = newString.TrimEnd('\0');
 							newString = newString + tabbChar;
 							// Compleat the string with empt string if its to short
 							int newLength = newString.Length;
@@ -2913,7 +2910,7 @@ namespace OCADtransformer
 							// written as it was, and the user is told.
 							if(newLength < length)
 							{
-								string testString = new string(Convert.ToChar("\0"), length - newLength);
+								string testString = new string('\0', length - newLength);
 								newString = newString.Insert(newString.Length-1, testString);
 							}
 							if(newLength <= length)
@@ -2994,12 +2991,6 @@ namespace OCADtransformer
 						// * There are lot of filepointers, but < byteReaderPosition, when changing some
 						// * information in a Setup Options. A reason to this is for example that the
 						// * LowerLeft is repeatedly changing the pointer.
-
-						if (mParameterStringBlock.ParameterStringArray[i].Pos > byteReaderPosition && 
-							mParameterStringBlock.ParameterStringArray[i].Pos != 0)
-						{
-							ReadSlask(reader, mParameterStringBlock.ParameterStringArray[i].Pos - byteReaderPosition);
-						}
 
 						if (mParameterStringBlock.ParameterStringArray[i].Pos > byteReaderPosition && 
 							mParameterStringBlock.ParameterStringArray[i].Pos != 0)
@@ -3137,8 +3128,7 @@ namespace OCADtransformer
 
 						if(TransformationMethod == 3)
 						{
-							Int32 symProtected = Convert.ToInt32(ts8.Status);
-							if(symProtected == 1)
+							if(ts8.Status == 1)
 							{
 								StoreSymbolsProtected(ts8.Sym);
 							}
@@ -3154,8 +3144,7 @@ namespace OCADtransformer
 
 						if(TransformationMethod == 3)
 						{
-							Int32 symProtected = ts9.Status;
-							if(symProtected == 1)
+							if(ts9.Status == 1)
 							{
 								StoreSymbolsProtected(ts9.Sym);
 							}
@@ -3212,8 +3201,7 @@ namespace OCADtransformer
 		/// </summary>
 		private void ReadSlask(BinaryReader reader, int size)
 		{
-			byte[] byteBuf = new byte[size];
-			byteBuf = reader.ReadBytes(size);
+			byte[] byteBuf = reader.ReadBytes(size);
 			byteReaderPosition += byteBuf.Length;
 		}
 		/// <summary>
@@ -3222,15 +3210,14 @@ namespace OCADtransformer
 		/// </summary>
 		private byte[] ReadByte(BinaryReader reader, int size)
 		{
-			byte[] byteBuf = new byte[size];
-			byteBuf = reader.ReadBytes(size);
+			byte[] byteBuf = reader.ReadBytes(size);
 			byteReaderPosition += byteBuf.Length;
 			return byteBuf;
 		}
 		private byte[] Read(BinaryReader reader, int index, int size)
 		{
 			byte[] byteBuf = new byte[size];
-			int maybe = reader.Read(byteBuf, index, size);
+			reader.Read(byteBuf, index, size);
 			byteReaderPosition += byteBuf.Length;
 			return byteBuf;
 		}
@@ -3330,17 +3317,15 @@ namespace OCADtransformer
 
 				mDelauneys = new Delauneys();
 				mDelauneys.readOCADfile(strFilenamePathRead, areasymbol, errorsymbol);
-				foreach(object o in mDelauneys.delauneyList)
+				foreach(Delauney delauney in mDelauneys.delauneyList)
 				{
 					// The triangles must be built for every area before any of them are printed or
 					// counted, so triangle building and printing stay in separate passes.
-					Delauney theDelaunet = (Delauney) o;
-					theDelaunet.createTriangles();
+					delauney.createTriangles();
 				}
-				foreach(object o in mDelauneys.delauneyList)
+				foreach(Delauney delauney in mDelauneys.delauneyList)
 				{
-					Delauney theDelaunet = (Delauney) o;
-					theDelaunet.printTriangleVertexes();
+					delauney.printTriangleVertexes();
 				}
 				lblInterp.Text = "Antal ytor: " + 
 					Convert.ToString(mDelauneys.areaCount) + 
