@@ -24,9 +24,9 @@ namespace OCADtransformer
 		private System.Windows.Forms.ToolTip toolTip1;
 		private System.Windows.Forms.Button butCancel;
 		private System.Windows.Forms.MainMenu mainMenu1;
-		private System.Windows.Forms.MenuItem menuItem1;
-		private System.Windows.Forms.MenuItem menuItem2;
-		private System.Windows.Forms.MenuItem menuItem3;
+		private System.Windows.Forms.MenuItem mnuHelp;
+		private System.Windows.Forms.MenuItem mnuHelpContents;
+		private System.Windows.Forms.MenuItem mnuAbout;
 		private ProjParameters OwnProjParameters;
 
 		private System.Windows.Forms.HelpProvider helpProvider1;
@@ -802,7 +802,7 @@ namespace OCADtransformer
 			InitializeComponent();
 			OwnProjParameters = new ProjParameters();
 			AboutForm = new About();
-			DenableAllControls();
+			DisableAllControls();
 			grbTransformation.BringToFront();
 		}
 
@@ -850,9 +850,9 @@ namespace OCADtransformer
 			this.rabTransformation = new System.Windows.Forms.RadioButton();
 			this.rabAffine = new System.Windows.Forms.RadioButton();
 			this.mainMenu1 = new System.Windows.Forms.MainMenu(this.components);
-			this.menuItem1 = new System.Windows.Forms.MenuItem();
-			this.menuItem2 = new System.Windows.Forms.MenuItem();
-			this.menuItem3 = new System.Windows.Forms.MenuItem();
+			this.mnuHelp = new System.Windows.Forms.MenuItem();
+			this.mnuHelpContents = new System.Windows.Forms.MenuItem();
+			this.mnuAbout = new System.Windows.Forms.MenuItem();
 			this.helpProvider1 = new System.Windows.Forms.HelpProvider();
 			this.panAllControls = new System.Windows.Forms.Panel();
 			this.grbStage3 = new System.Windows.Forms.GroupBox();
@@ -1126,27 +1126,27 @@ namespace OCADtransformer
 			// mainMenu1
 			// 
 			this.mainMenu1.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
-																					  this.menuItem1});
+																					  this.mnuHelp});
 			// 
-			// menuItem1
+			// mnuHelp
 			// 
-			this.menuItem1.Index = 0;
-			this.menuItem1.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
-																					  this.menuItem2,
-																					  this.menuItem3});
-			this.menuItem1.Text = "Hjälp";
+			this.mnuHelp.Index = 0;
+			this.mnuHelp.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+																					  this.mnuHelpContents,
+																					  this.mnuAbout});
+			this.mnuHelp.Text = "Hjälp";
 			// 
-			// menuItem2
+			// mnuHelpContents
 			// 
-			this.menuItem2.Index = 0;
-			this.menuItem2.Text = "OCAD-transformer hjälp";
-			this.menuItem2.Click += new System.EventHandler(this.menuItem2_Click);
+			this.mnuHelpContents.Index = 0;
+			this.mnuHelpContents.Text = "OCAD-transformer hjälp";
+			this.mnuHelpContents.Click += new System.EventHandler(this.mnuHelpContents_Click);
 			// 
-			// menuItem3
+			// mnuAbout
 			// 
-			this.menuItem3.Index = 1;
-			this.menuItem3.Text = "Om OCAD-transformer";
-			this.menuItem3.Click += new System.EventHandler(this.menuItem3_Click);
+			this.mnuAbout.Index = 1;
+			this.mnuAbout.Text = "Om OCAD-transformer";
+			this.mnuAbout.Click += new System.EventHandler(this.mnuAbout_Click);
 			// 
 			// panAllControls
 			// 
@@ -1552,7 +1552,7 @@ namespace OCADtransformer
 		// *** read .ocd file, place setup data in public variable and store reading values ***
 		private void butOpenOcadFile_Click(object sender, System.EventArgs e)
 		{
-			DenableAllControls();
+			DisableAllControls();
 			butOpenOcadFile.Enabled = true;
 			FileInfo myFileInfo;
 			openFileDialog1.Filter = "OCAD-files|*.ocd";
@@ -1960,26 +1960,26 @@ namespace OCADtransformer
 			// signed value, least significant first. The flag byte is dropped here and byte 3
 			// becomes a sign byte, so BitConverter can read a 32-bit int. For example, x bytes
 			// {flags, 0x10, 0x27, 0x00} give 10000.
-			byte[] temp = new byte[4];
-			temp[0] = coord_arraybyte.x[1];
-			temp[1] = coord_arraybyte.x[2];
-			temp[2] = coord_arraybyte.x[3];
+			byte[] xCoordByte = new byte[4];
+			xCoordByte[0] = coord_arraybyte.x[1];
+			xCoordByte[1] = coord_arraybyte.x[2];
+			xCoordByte[2] = coord_arraybyte.x[3];
 			// The value is negative when the top bit of byte 3 is set, and is then extended with
 			// 0xff.
-			if ((temp[2] & 0x80) != 0)
-				temp[3] = 0xff;
+			if ((xCoordByte[2] & 0x80) != 0)
+				xCoordByte[3] = 0xff;
 			else
-				temp[3] = 0x00;
-			byte[] temp2 = new byte[4];
-			temp2[0] = coord_arraybyte.y[1];
-			temp2[1] = coord_arraybyte.y[2];
-			temp2[2] = coord_arraybyte.y[3];
-			if ((temp2[2] & 0x80) != 0)
-				temp2[3] = 0xff;
+				xCoordByte[3] = 0x00;
+			byte[] yCoordByte = new byte[4];
+			yCoordByte[0] = coord_arraybyte.y[1];
+			yCoordByte[1] = coord_arraybyte.y[2];
+			yCoordByte[2] = coord_arraybyte.y[3];
+			if ((yCoordByte[2] & 0x80) != 0)
+				yCoordByte[3] = 0xff;
 			else
-				temp2[3] = 0x00;
-			x = System.BitConverter.ToInt32(temp, 0);
-			y = System.BitConverter.ToInt32(temp2, 0);
+				yCoordByte[3] = 0x00;
+			x = System.BitConverter.ToInt32(xCoordByte, 0);
+			y = System.BitConverter.ToInt32(yCoordByte, 0);
 			// *** Calculate real coordinates from x and y map coordinates
 
 			if (angle != 0.0)
@@ -2014,53 +2014,53 @@ namespace OCADtransformer
 			// outside the 24-bit range lose their top bits in the packing below.
 			int x = Convert.ToInt32(internalCoord.X);
 			int y = Convert.ToInt32(internalCoord.Y);
-			byte[] temp = new byte[4];
-			byte[] temp2 = new byte[4];
+			byte[] xCoordByte = new byte[4];
+			byte[] yCoordByte = new byte[4];
 
 			// Byte 0 is copied from the old coordinate so the object's per-point flags survive the
 			// rewrite. Only the 24-bit value bytes change.
-			temp[0] = oldOcadMapCoord.x[0];
-			temp[1] = (byte)(x);
-			temp[2] = (byte)(x>>8);
-			temp[3] = (byte)(x>>16);
-			temp2[0] = oldOcadMapCoord.y[0];
-			temp2[1] = (byte)(y);
-			temp2[2] = (byte)(y>>8);
-			temp2[3] = (byte)(y>>16);
+			xCoordByte[0] = oldOcadMapCoord.x[0];
+			xCoordByte[1] = (byte)(x);
+			xCoordByte[2] = (byte)(x>>8);
+			xCoordByte[3] = (byte)(x>>16);
+			yCoordByte[0] = oldOcadMapCoord.y[0];
+			yCoordByte[1] = (byte)(y);
+			yCoordByte[2] = (byte)(y>>8);
+			yCoordByte[3] = (byte)(y>>16);
 
-			ocadMapCoord.x = temp;
-			ocadMapCoord.y = temp2;
+			ocadMapCoord.x = xCoordByte;
+			ocadMapCoord.y = yCoordByte;
 		}
 		// This function is used by CalculateOCADMapCoord to convert between Plane Coordinates and 
 		//  Ocad internal. This makes easier calculations and conversion
 		public static void CalculateOCADInternalCoord(T_COORD coord_arraybyte, out PLANE_COORD utCoord)
 		{
-			byte[] temp = new byte[4];
-			temp[0] = coord_arraybyte.x[1];
-			temp[1] = coord_arraybyte.x[2];
-			temp[2] = coord_arraybyte.x[3];
-			if ((temp[2] & 0x80) != 0)
+			byte[] xCoordByte = new byte[4];
+			xCoordByte[0] = coord_arraybyte.x[1];
+			xCoordByte[1] = coord_arraybyte.x[2];
+			xCoordByte[2] = coord_arraybyte.x[3];
+			if ((xCoordByte[2] & 0x80) != 0)
 			{
-				temp[3] = 0xff;
+				xCoordByte[3] = 0xff;
 			}
 			else
 			{
-				temp[3] = 0x00;
+				xCoordByte[3] = 0x00;
 			}
-			byte[] temp2 = new byte[4];
-			temp2[0] = coord_arraybyte.y[1];
-			temp2[1] = coord_arraybyte.y[2];
-			temp2[2] = coord_arraybyte.y[3];
-			if ((temp2[2] & 0x80) != 0)
+			byte[] yCoordByte = new byte[4];
+			yCoordByte[0] = coord_arraybyte.y[1];
+			yCoordByte[1] = coord_arraybyte.y[2];
+			yCoordByte[2] = coord_arraybyte.y[3];
+			if ((yCoordByte[2] & 0x80) != 0)
 			{
-				temp2[3] = 0xff;
+				yCoordByte[3] = 0xff;
 			}
 			else
 			{
-				temp2[3] = 0x00;
+				yCoordByte[3] = 0x00;
 			}
-			utCoord.X = BitConverter.ToInt32(temp, 0);
-			utCoord.Y = BitConverter.ToInt32(temp2, 0);
+			utCoord.X = BitConverter.ToInt32(xCoordByte, 0);
+			utCoord.Y = BitConverter.ToInt32(yCoordByte, 0);
 		}
 		
 
@@ -2070,20 +2070,20 @@ namespace OCADtransformer
 			// *** Calculate x and y map coordinates from real coordinates
 			int x = Convert.ToInt32((realWorldCoord.X-xOffset)*100000.0/mapScale);
 			int y = Convert.ToInt32((realWorldCoord.Y-yOffset)*100000.0/mapScale);
-			byte[] temp = new byte[4];
-			byte[] temp2 = new byte[4];
+			byte[] xCoordByte = new byte[4];
+			byte[] yCoordByte = new byte[4];
 
-			temp[0] = oldOcadMapCoord.x[0];
-			temp[1] = (byte)(x);
-			temp[2] = (byte)(x>>8);
-			temp[3] = (byte)(x>>16);
-			temp2[0] = oldOcadMapCoord.y[0];
-			temp2[1] = (byte)(y);
-			temp2[2] = (byte)(y>>8);
-			temp2[3] = (byte)(y>>16);
+			xCoordByte[0] = oldOcadMapCoord.x[0];
+			xCoordByte[1] = (byte)(x);
+			xCoordByte[2] = (byte)(x>>8);
+			xCoordByte[3] = (byte)(x>>16);
+			yCoordByte[0] = oldOcadMapCoord.y[0];
+			yCoordByte[1] = (byte)(y);
+			yCoordByte[2] = (byte)(y>>8);
+			yCoordByte[3] = (byte)(y>>16);
 
-			ocadMapCoord.x = temp;
-			ocadMapCoord.y = temp2;
+			ocadMapCoord.x = xCoordByte;
+			ocadMapCoord.y = yCoordByte;
 		}
 
 		//Geodetic Coordinates to Ocad internal
@@ -2092,20 +2092,20 @@ namespace OCADtransformer
 			// *** Calculate x and y map coordinates from real coordinates
 			int x = Convert.ToInt32((realWorldCoord.Longitude-xOffset)*100000.0/mapScale);
 			int y = Convert.ToInt32((realWorldCoord.Latitude-yOffset)*100000.0/mapScale);
-			byte[] temp = new byte[4];
-			byte[] temp2 = new byte[4];
+			byte[] xCoordByte = new byte[4];
+			byte[] yCoordByte = new byte[4];
 
-			temp[0] = oldOcadMapCoord.x[0];
-			temp[1] = (byte)(x);
-			temp[2] = (byte)(x>>8);
-			temp[3] = (byte)(x>>16);
-			temp2[0] = oldOcadMapCoord.y[0];
-			temp2[1] = (byte)(y);
-			temp2[2] = (byte)(y>>8);
-			temp2[3] = (byte)(y>>16);
+			xCoordByte[0] = oldOcadMapCoord.x[0];
+			xCoordByte[1] = (byte)(x);
+			xCoordByte[2] = (byte)(x>>8);
+			xCoordByte[3] = (byte)(x>>16);
+			yCoordByte[0] = oldOcadMapCoord.y[0];
+			yCoordByte[1] = (byte)(y);
+			yCoordByte[2] = (byte)(y>>8);
+			yCoordByte[3] = (byte)(y>>16);
 
-			ocadMapCoord.x = temp;
-			ocadMapCoord.y = temp2;
+			ocadMapCoord.x = xCoordByte;
+			ocadMapCoord.y = yCoordByte;
 		}
 
 		// *** PlaneToGeodetic ... ***
@@ -2843,28 +2843,28 @@ namespace OCADtransformer
 								{
 									if(s != "")
 									{
-										string thePreFix = s.Substring(0, 1);
-										switch(thePreFix)
+										string prefix = s.Substring(0, 1);
+										switch(prefix)
 										{
 											case "a":
 												strValue = String.Format("{0:0.000000}", dNewRealWorldAngle);
 												// Decimal commas from a culture that uses them are
 												// turned into points, the form the file uses.
 												strValue = strValue.Replace(",",".");
-												newString = newString + thePreFix + strValue + '\t';
+												newString = newString + prefix + strValue + '\t';
 												break;
 											case "m":
 												strValue = String.Format("{0:00}", dMapScale);
 												strValue = strValue.Replace(",",".");
-												newString = newString + thePreFix + strValue + '\t';
+												newString = newString + prefix + strValue + '\t';
 												break;
 											case "x":
 												strValue = s.Substring(1);
-												int x = strValue.IndexOf(".");
+												int xPoint = strValue.IndexOf(".");
 												// The new offset is written with two decimals only
 												// if the old value had a decimal point, keeping the
 												// field in the same style.
-												if(x!=-1)
+												if(xPoint!=-1)
 												{
 													strValue = String.Format("{0:00.00}", dNewRealWorldOffsetX);
 													strValue = strValue.Replace(",",".");
@@ -2872,12 +2872,12 @@ namespace OCADtransformer
 												else
 													strValue = String.Format("{0:00}", dNewRealWorldOffsetX);
 												
-												newString = newString + thePreFix + strValue + '\t';
+												newString = newString + prefix + strValue + '\t';
 												break;
 											case "y":
 												strValue = s.Substring(1);
-												int w = strValue.IndexOf(".");
-												if(w!=-1)
+												int yPoint = strValue.IndexOf(".");
+												if(yPoint!=-1)
 												{
 													strValue = String.Format("{0:00.00}", dNewRealWorldOffsetY);
 													strValue = strValue.Replace(",",".");
@@ -2885,11 +2885,11 @@ namespace OCADtransformer
 												else
 													strValue = String.Format("{0:00}", dNewRealWorldOffsetY);
 
-												newString = newString + thePreFix + strValue + '\t';
+												newString = newString + prefix + strValue + '\t';
 												break;
 											default:
 												strValue = s.Substring(1);
-												newString = newString + thePreFix + strValue + '\t';
+												newString = newString + prefix + strValue + '\t';
 												break;
 										}
 									}
@@ -2910,8 +2910,8 @@ namespace OCADtransformer
 							// written as it was, and the user is told.
 							if(newLength < length)
 							{
-								string testString = new string('\0', length - newLength);
-								newString = newString.Insert(newString.Length-1, testString);
+								string padding = new string('\0', length - newLength);
+								newString = newString.Insert(newString.Length-1, padding);
 							}
 							if(newLength <= length)
 								mByteBuf = asciiEnc.GetBytes(newString);
@@ -3267,12 +3267,12 @@ namespace OCADtransformer
 			Close();
 		}
 
-		private void menuItem3_Click(object sender, System.EventArgs e)
+		private void mnuAbout_Click(object sender, System.EventArgs e)
 		{
 			AboutForm.Show();
 		}
 
-		private void menuItem2_Click(object sender, System.EventArgs e)
+		private void mnuHelpContents_Click(object sender, System.EventArgs e)
 		{
 			Help.ShowHelp(this, "OCADtransformer.chm");
 		}
@@ -3366,7 +3366,7 @@ namespace OCADtransformer
 			TransformationMethod = 1;
 			grbTransformation.BringToFront();
 			butConvert.Text = "Transformera OCAD-filen";
-			DenableAllControls();
+			DisableAllControls();
 			butOpenOcadFile.Enabled = true;
 
 		}
@@ -3376,7 +3376,7 @@ namespace OCADtransformer
 			MessageBox.Show("Inte implementerat ännu ;-)");
 			grbAffine.BringToFront();
 			butConvert.Text = "Inpassa OCAD-filen";
-			DenableAllControls();
+			DisableAllControls();
 		}
 
 		private void rabDelaunay_Click(object sender, System.EventArgs e)
@@ -3384,14 +3384,14 @@ namespace OCADtransformer
 			TransformationMethod = 3;
 			grbDelaunay.BringToFront();
 			butConvert.Text = "Interpolera OCAD-filen";
-			DenableAllControls();
+			DisableAllControls();
 			butOpenOcadFile.Enabled = true;
 		}
 		/// <summary>
-		/// DenableAllControls resets every step's controls to their empty, disabled state. Setting
+		/// DisableAllControls resets every step's controls to their empty, disabled state. Setting
 		/// SelectedIndex to 0 also fires the combo box handlers.
 		/// </summary>
-		private void DenableAllControls()
+		private void DisableAllControls()
 		{
 			butBrowse.Enabled = false;
 			butConvert.Enabled = false;

@@ -211,11 +211,11 @@ namespace OCADtransformer.Tests
             var form = new Form1();
             form.Show();
             var about = Ui.Get<About>(form, "AboutForm");
-            Ui.Click(form, "menuItem3");
+            Ui.Click(form, "mnuAbout");
             Assert.True(about.Visible);
             about.Close();
             Assert.False(about.Visible);
-            Ui.Click(form, "menuItem3");
+            Ui.Click(form, "mnuAbout");
             Assert.True(about.Visible);
         }
 
