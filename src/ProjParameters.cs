@@ -48,7 +48,7 @@ namespace OCADtransformer
 		private System.Windows.Forms.TextBox txbFromCentralM;
 		private System.Windows.Forms.TextBox txbFromInvFlatt;
 		private System.Windows.Forms.TextBox txbFromEll;
-		private System.Windows.Forms.TextBox txbFromNamn;
+		private System.Windows.Forms.TextBox txbFromName;
 		private System.Windows.Forms.TextBox txbToFE;
 		private System.Windows.Forms.TextBox txbToFN;
 		private System.Windows.Forms.TextBox txbToScale;
@@ -130,7 +130,7 @@ namespace OCADtransformer
 			this.txbFromCentralM = new System.Windows.Forms.TextBox();
 			this.txbFromInvFlatt = new System.Windows.Forms.TextBox();
 			this.txbFromEll = new System.Windows.Forms.TextBox();
-			this.txbFromNamn = new System.Windows.Forms.TextBox();
+			this.txbFromName = new System.Windows.Forms.TextBox();
 			this.label8 = new System.Windows.Forms.Label();
 			this.label7 = new System.Windows.Forms.Label();
 			this.label6 = new System.Windows.Forms.Label();
@@ -177,7 +177,7 @@ namespace OCADtransformer
 			this.grbPlaneToGeodParam.Controls.Add(this.txbFromCentralM);
 			this.grbPlaneToGeodParam.Controls.Add(this.txbFromInvFlatt);
 			this.grbPlaneToGeodParam.Controls.Add(this.txbFromEll);
-			this.grbPlaneToGeodParam.Controls.Add(this.txbFromNamn);
+			this.grbPlaneToGeodParam.Controls.Add(this.txbFromName);
 			this.grbPlaneToGeodParam.Controls.Add(this.label8);
 			this.grbPlaneToGeodParam.Controls.Add(this.label7);
 			this.grbPlaneToGeodParam.Controls.Add(this.label6);
@@ -250,13 +250,13 @@ namespace OCADtransformer
 			this.txbFromEll.Text = "";
 			this.toolTip1.SetToolTip(this.txbFromEll, "Ellipsoidens halva storaxel");
 			// 
-			// txbFromNamn
+			// txbFromName
 			// 
-			this.txbFromNamn.Location = new System.Drawing.Point(120, 24);
-			this.txbFromNamn.Name = "txbFromNamn";
-			this.txbFromNamn.TabIndex = 4;
-			this.txbFromNamn.Text = "";
-			this.toolTip1.SetToolTip(this.txbFromNamn, "Projektionens namn (unikt)");
+			this.txbFromName.Location = new System.Drawing.Point(120, 24);
+			this.txbFromName.Name = "txbFromName";
+			this.txbFromName.TabIndex = 4;
+			this.txbFromName.Text = "";
+			this.toolTip1.SetToolTip(this.txbFromName, "Projektionens namn (unikt)");
 			// 
 			// label8
 			// 
@@ -576,13 +576,13 @@ namespace OCADtransformer
 				// Parameters are joined with "/" in the fixed order a, 1/f, central meridian,
 				// origin latitude, scale, FN, FE after a label; the receiver depends on this
 				// order.
-				string to_parameters = "Eget frånsystem/" + txbFromEll.Text + "/" + txbFromInvFlatt.Text + "/" + txbFromCentralM.Text + "/" +
+				string from_parameters = "Eget frånsystem/" + txbFromEll.Text + "/" + txbFromInvFlatt.Text + "/" + txbFromCentralM.Text + "/" +
 					txbFromLatOrigo.Text + "/" + txbFromScale.Text + "/" + txbFromFN.Text + "/" + txbFromFE.Text;
 
-				string from_parameters = "Eget tillsystem/" + txbToEll.Text + "/" + txbToInvFlatt.Text + "/" + txbToCentralM.Text + "/" +
+				string to_parameters = "Eget tillsystem/" + txbToEll.Text + "/" + txbToInvFlatt.Text + "/" + txbToCentralM.Text + "/" +
 					txbToLatOrigo.Text + "/" + txbToScale.Text + "/" + txbToFN.Text + "/" + txbToFE.Text;
 
-				ValueUpdatedEventArgs args = new ValueUpdatedEventArgs(to_parameters, from_parameters);
+				ValueUpdatedEventArgs args = new ValueUpdatedEventArgs(from_parameters, to_parameters);
 				// Raised without a null check, so a subscriber must be attached before OK is
 				// pressed.
 				ValueUpdated(this, args);
@@ -600,13 +600,11 @@ namespace OCADtransformer
 		private bool CheckValidValues()
 		{
 			bool all_are_numerical_values = true;
-			string name;
 			foreach (Control c in controls)
 			{
-				name = c.Name;
 				// The name boxes are never put in controls, so this test always passes; names are
 				// never checked as numbers.
-				if (c != txbFromNamn && c != txbToName)
+				if (c != txbFromName && c != txbToName)
 				{
 					if (!IsNumeric(c.Text))
 						all_are_numerical_values = false;
@@ -621,10 +619,8 @@ namespace OCADtransformer
 		/// </summary>
 		private static bool IsNumeric(object Expression)
 		{
-			bool b;
 			double d;
-			b = Double.TryParse(Convert.ToString(Expression),NumberStyles.Any,NumberFormatInfo.InvariantInfo,out d);          
-			return b;
+			return Double.TryParse(Convert.ToString(Expression),NumberStyles.Any,NumberFormatInfo.InvariantInfo,out d);
 		}
 
 
@@ -687,8 +683,8 @@ namespace OCADtransformer
 					using (StreamReader sr = new StreamReader(filePath,System.Text.Encoding.Default))
 					{
 						string line;
-						bool first = false;
-						bool second = false;
+						bool inParameters = false;
+						bool toSystem = false;
 						char c = ' '; 
 						while((line = sr.ReadLine()) != null)
 						{
@@ -696,19 +692,19 @@ namespace OCADtransformer
 							// parameter lines, so only text between two such lines is parsed.
 							if (line.Length == 1 && line.Substring(0,1) == "/")
 							{
-								if (first)
-									first = false;
+								if (inParameters)
+									inParameters = false;
 								else
-									first = true;
+									inParameters = true;
 							}
-							if (first)
+							if (inParameters)
 							{
 								string[] tokens = line.Split(c); // Avståndet mellan varje element tex FSYSTEM [namn] är alltså 1
 								string token = tokens[0];
 
 								// Lines before SYSTEM fill the plane-to-geodetic fields; after
 								// SYSTEM the same keywords fill the geodetic-to-plane fields.
-								if (!second)
+								if (!toSystem)
 								{
 									switch (token)
 									{
@@ -717,7 +713,7 @@ namespace OCADtransformer
 											// character of the line, so the value stops one
 											// character before the line end.
 											token = line.Substring(token.Length + 1,(line.Length - (token.Length + 2)));
-											txbFromNamn.Text = token;
+											txbFromName.Text = token;
 											break;
 										case "TSYSTEM":
 											token = line.Substring(token.Length + 1,(line.Length - (token.Length + 2)));
@@ -784,7 +780,7 @@ namespace OCADtransformer
 											MessageBox.Show("Medelmeridianen måste anges relativt GreenWich");
 											break;
 										case "SYSTEM":
-											second = true;
+											toSystem = true;
 											break;
 										default:
 											break;

@@ -138,7 +138,7 @@ namespace OCADtransformer.Tests
             parameters.Show();
             Ui.Answer(() => Ui.Click(parameters, "butFromFile"), file);
 
-            Assert.Equal("RT90 2.5 gon V", Ui.Get<TextBox>(parameters, "txbFromNamn").Text);
+            Assert.Equal("RT90 2.5 gon V", Ui.Get<TextBox>(parameters, "txbFromName").Text);
             Assert.Equal("SWEREF99 TM", Ui.Get<TextBox>(parameters, "txbToName").Text);
             Assert.StartsWith("15.80628452944", Ui.Get<TextBox>(parameters, "txbFromCentralM").Text);
             string[] fields = { "Ell", "InvFlatt", "LatOrigo", "Scale", "FN", "FE" };
