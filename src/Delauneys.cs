@@ -45,22 +45,20 @@ namespace OCADtransformer
             if (mOCADfile.CheckOCADFile())
             {
                 ArrayList polygonArrays = mOCADfile.getElementsAsCoord(OCADAreaSymb);
-                foreach (object oCoordinates in polygonArrays)
+                foreach (ArrayList coordinates in polygonArrays)
                 {
-                    ArrayList coordinates = (ArrayList)oCoordinates;
-                    Delauney test = new Delauney();
+                    Delauney delauney = new Delauney();
                     dRubberArea rubberArea = new dRubberArea();
                     areaCount += 1;
-                    foreach (object oVertex in coordinates)
+                    foreach (OCADfile.INTERNAL_PLANE_COORD coord in coordinates)
                     {
-                        OCADfile.INTERNAL_PLANE_COORD testCoord = (OCADfile.INTERNAL_PLANE_COORD)oVertex;
                         Delauney.dErrorVector errCoord = new Delauney.dErrorVector(0, 0);
-                        Delauney.dVertex vertices = new Delauney.dVertex();
-                        vertices.x = testCoord.X;
-                        vertices.y = testCoord.Y;
-                        vertices.err = errCoord;
-                        test.addVertex(vertices);
-                        rubberArea.addAreaVertex(vertices);
+                        Delauney.dVertex vertex = new Delauney.dVertex();
+                        vertex.x = coord.X;
+                        vertex.y = coord.Y;
+                        vertex.err = errCoord;
+                        delauney.addVertex(vertex);
+                        rubberArea.addAreaVertex(vertex);
                         vertexCount += 1;
                     }
                     // calcMaxMin must run before addLastVertexInPolygon and before any
@@ -70,42 +68,39 @@ namespace OCADtransformer
 
                     rubberArea.addLastVertexInPolygon();
 
-                    test.addRubberArea(rubberArea);
-                    delauneyList.Add(test);
+                    delauney.addRubberArea(rubberArea);
+                    delauneyList.Add(delauney);
                 }
                 ArrayList errorArrays = mOCADfile.getElementsAsCoord(OCADErrorSymb);
                 Delauney.dVertex currentVertex = new Delauney.dVertex();
                 int numberVertices;
-                foreach (object oCoordinates in errorArrays)
+                foreach (ArrayList coordinates in errorArrays)
                 {
-                    ArrayList coordinates = (ArrayList)oCoordinates;
                     numberVertices = 0;
                     currentVertex = new Delauney.dVertex();
-                    foreach (object oErrVertex in coordinates)
+                    foreach (OCADfile.INTERNAL_PLANE_COORD coord in coordinates)
                     {
-                        OCADfile.INTERNAL_PLANE_COORD testCoord = (OCADfile.INTERNAL_PLANE_COORD)oErrVertex;
                         numberVertices++;
                         // Only the first two points of an error line are used. The vector runs
                         // from point 1 to point 2, and any further points are ignored.
                         if (numberVertices == 1)
                         {
-                            currentVertex.x = testCoord.X;
-                            currentVertex.y = testCoord.Y;
+                            currentVertex.x = coord.X;
+                            currentVertex.y = coord.Y;
                         }
                         if (numberVertices == 2)
                         {
                             Delauney.dErrorVector errVector = new Delauney.dErrorVector();
-                            errVector.dx = testCoord.X - currentVertex.x;
-                            errVector.dy = testCoord.Y - currentVertex.y;
+                            errVector.dx = coord.X - currentVertex.x;
+                            errVector.dy = coord.Y - currentVertex.y;
                             currentVertex.err = errVector;
-                            foreach (object d in delauneyList)
+                            foreach (Delauney current in delauneyList)
                             {
-                                Delauney currentTest = (Delauney)d;
                                 // The same vertex object is added to every area containing it, and
                                 // the counters increase once per area.
-                                if (currentTest.rubberArea.isInsidePolygon(currentVertex))
+                                if (current.rubberArea.isInsidePolygon(currentVertex))
                                 {
-                                    currentTest.addVertex(currentVertex);
+                                    current.addVertex(currentVertex);
                                     vertexCount += 1;
                                     errVectorCount += 1;
                                 }
