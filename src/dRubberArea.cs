@@ -101,17 +101,17 @@ namespace OCADtransformer
         public bool isInsidePolygon(Delauney.dVertex vertex)
         {
             Delauney.dVertex currentPoint = new Delauney.dVertex();
-            Delauney.dVertex nextPoint = new Delauney.dVertex();
+            Delauney.dVertex previousPoint = new Delauney.dVertex();
             bool isInside = false;
             if (isInBounds(vertex))
             {
                 for (int i = 0, j = areaVertexes.Count - 1; i < areaVertexes.Count; j = i++)
                 {
                     currentPoint = (Delauney.dVertex)areaVertexes[i];
-                    nextPoint = (Delauney.dVertex)areaVertexes[j];
-                    if ((((currentPoint.y <= vertex.y) && (vertex.y < nextPoint.y)) ||
-                        ((nextPoint.y <= vertex.y) && (vertex.y < currentPoint.y))) &&
-                        (vertex.x < (double)(nextPoint.x - currentPoint.x) * (vertex.y - currentPoint.y) / (nextPoint.y - currentPoint.y) + currentPoint.x))
+                    previousPoint = (Delauney.dVertex)areaVertexes[j];
+                    if ((((currentPoint.y <= vertex.y) && (vertex.y < previousPoint.y)) ||
+                        ((previousPoint.y <= vertex.y) && (vertex.y < currentPoint.y))) &&
+                        (vertex.x < (double)(previousPoint.x - currentPoint.x) * (vertex.y - currentPoint.y) / (previousPoint.y - currentPoint.y) + currentPoint.x))
                     {
                         isInside = !isInside;
                     }
