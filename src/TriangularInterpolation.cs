@@ -20,23 +20,23 @@ namespace OCADtransformer
             // The point is kept in a field that the helper methods read, so each call overwrites
             // the state left by the previous one.
             this.inCoord = inCoord;
-            Form1.PLANE_COORD outCood = new Form1.PLANE_COORD();
+            Form1.PLANE_COORD outCoord = new Form1.PLANE_COORD();
             bool coordInside = CoordInsideRubberAreas();
 
             if (coordInside == false)
             {
-                outCood.X = inCoord.X;
-                outCood.Y = inCoord.Y;
+                outCoord.X = inCoord.X;
+                outCoord.Y = inCoord.Y;
             }
 
             else
             {
                 // A point inside an area's bounding box may still lie in none of its triangles. In
                 // that case InterpolateCoord returns it unchanged and it is not counted.
-                outCood = InterpolateCoord();
+                outCoord = InterpolateCoord();
             }
 
-            return outCood;
+            return outCoord;
         }
 
         /// <summary>
@@ -87,7 +87,7 @@ namespace OCADtransformer
                 
         Form1.PLANE_COORD InterpolateCoord()
         {
-            Form1.PLANE_COORD interPolatedCoord;
+            Form1.PLANE_COORD interpolatedCoord;
 
             Delauney.dVertex ver0, ver1, ver2;
 
@@ -100,11 +100,11 @@ namespace OCADtransformer
             // triangles are never checked for it.
             foreach (Delauney triangularArea in mDelauneys.delauneyList)
             {
-                foreach (Delauney.dTriangle triange in triangularArea.Triangle)
+                foreach (Delauney.dTriangle triangle in triangularArea.Triangle)
                 {
-                    ver0 = triangularArea.Vertex[triange.vv0];
-                    ver1 = triangularArea.Vertex[triange.vv1];
-                    ver2 = triangularArea.Vertex[triange.vv2];
+                    ver0 = triangularArea.Vertex[triangle.vv0];
+                    ver1 = triangularArea.Vertex[triangle.vv1];
+                    ver2 = triangularArea.Vertex[triangle.vv2];
 
                     insideTriangle = CoordInsideTriangle(ver0, ver1, ver2);
 
@@ -141,21 +141,21 @@ namespace OCADtransformer
                         xcoord = alphaBeta.Data[0, 0] * ver0.err.dx + alphaBeta.Data[0, 1] * ver1.err.dx + alphaBeta.Data[0, 2] * ver2.err.dx;
                         ycoord = alphaBeta.Data[0, 0] * ver0.err.dy + alphaBeta.Data[0, 1] * ver1.err.dy + alphaBeta.Data[0, 2] * ver2.err.dy;
 
-                        interPolatedCoord.X = xcoord + inCoord.X;
-                        interPolatedCoord.Y = ycoord + inCoord.Y;
+                        interpolatedCoord.X = xcoord + inCoord.X;
+                        interpolatedCoord.Y = ycoord + inCoord.Y;
 
                         // Only points that fall strictly inside a triangle are counted. Unchanged
                         // points are never counted.
                         numberOfInterpolatedCoordinates++;
 
-                        return interPolatedCoord;
+                        return interpolatedCoord;
                     }
                 }                
             }
-            interPolatedCoord.X = inCoord.X;
-            interPolatedCoord.Y = inCoord.Y;
+            interpolatedCoord.X = inCoord.X;
+            interpolatedCoord.Y = inCoord.Y;
 
-            return interPolatedCoord;
+            return interpolatedCoord;
         }
         public class Matrix
         {
