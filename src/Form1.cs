@@ -2826,8 +2826,7 @@ namespace OCADtransformer
 							// trailing marker survives the rebuild.
 							string tabbChar = strData.Substring(strData.Length-1, 1);
 							strData = strData.Substring(0, strData.Length-1);
-							char delimStr = '\t';
-							string[] words = strData.Split(delimStr);
+							string[] words = strData.Split('\t');
 							string newString = "";
 							string strValue;
 							int j = 0;
@@ -3013,8 +3012,7 @@ namespace OCADtransformer
 							// The trailing marker character is dropped before splitting into
 							// fields.
 							strData = strData.Substring(0, strData.Length-1);
-							char delimStr = '\t';
-							string[] words = strData.Split(delimStr);
+							string[] words = strData.Split('\t');
 
 							foreach (string s in words)
 							{
